@@ -20,13 +20,7 @@ namespace Example
                 IKNmPsadi cliente = knm;
                 Midas.IAppServer proveedor = knm;
                 Llama("Set_Appserver", () => { cliente.Set_Appserver(args[0], "KNmPsadiWCF"); return ""; });
-                Llama("ProgramLogin", () =>
-                {
-                    object datos;
-                    string error;
-                    int r = cliente.ProgramLogin(new object[] { args[1], args[2] }, out datos, out error);
-                    return r + " " + Texto(datos) + " " + error;
-                });
+                Llama("ProgramLogin", () => Resultado(cliente.ProgramLogin, new object[] { args[1], args[2] }));
                 Llama("Generic", () =>
                 {
                     object datos;
@@ -43,27 +37,9 @@ namespace Example
                 });
                 Llama("GenerarRMT", () => cliente.GenerarRMT(new object[] { "2026", 12 }).ToString());
                 Llama("AsignaEmpresa", () => { cliente.AsignaEmpresa(new object[] { 1, "Empresa 1" }); return ""; });
-                Llama("EjecutarSQL", () =>
-                {
-                    object datos;
-                    string error;
-                    int r = cliente.EjecutarSQL(new object[] { "select 1" }, out datos, out error);
-                    return r + " " + Texto(datos) + " " + error;
-                });
-                Llama("Procesar", () =>
-                {
-                    object datos;
-                    string error;
-                    int r = cliente.Procesar(new object[] { "nomina", 2026, 12 }, out datos, out error);
-                    return r + " " + Texto(datos) + " " + error;
-                });
-                Llama("Progreso", () =>
-                {
-                    object datos;
-                    string error;
-                    int r = cliente.Progreso(new object[] { "nomina" }, out datos, out error);
-                    return r + " " + Texto(datos) + " " + error;
-                });
+                Llama("EjecutarSQL", () => Resultado(cliente.EjecutarSQL, new object[] { "select 1" }));
+                Llama("Procesar", () => Resultado(cliente.Procesar, new object[] { "nomina", 2026, 12 }));
+                Llama("Progreso", () => Resultado(cliente.Progreso, new object[] { "nomina" }));
                 Llama("AS_GetRecords", () =>
                 {
                     int recs;
@@ -116,6 +92,22 @@ namespace Example
             {
                 Console.WriteLine(p_miembro + ": error: " + p_e.Message);
             }
+        }
+
+        /// <summary>
+        /// The shape that ProgramLogin, EjecutarSQL, Procesar and Progreso share.
+        /// </summary>
+        private delegate int Llamada(object pDataIn, out object pDataOut, out string pStError);
+
+        /// <summary>
+        /// Calls such a member with p_datos; returns its result, what came back and the error text.
+        /// </summary>
+        private static string Resultado(Llamada p_llamada, object[] p_datos)
+        {
+            object datos;
+            string error;
+            int r = p_llamada(p_datos, out datos, out error);
+            return r + " " + Texto(datos) + " " + error;
         }
 
         private static string Texto(object p_valor)
