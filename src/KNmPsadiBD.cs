@@ -79,8 +79,14 @@ namespace KNmPsadiBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one.
+            ServiceReference.IKNmPsadiWCF p_anterior = this.com;
             this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPsadiWCF>(valueA, valueB).Channel;
+            // The previous channel may already be unusable after a communication error, so it is
+            // aborted rather than closed.
+            if (p_anterior != null)
+            {
+                ((System.ServiceModel.IClientChannel)p_anterior).Abort();
+            }
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
