@@ -12,7 +12,7 @@ namespace KNmPsadiBD
     [ComVisible(true)]
     public interface IKNmPsadi
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -51,8 +51,8 @@ namespace KNmPsadiBD
         private object g_data_in = null;
         private object g_data_out = null;
         private String g_Txterror = "";
-        private String g_valueA = "";
-        private String g_valueB = "";
+        private String g_StServidor = "";
+        private String g_StServicio = "";
 
         /// <summary>
         /// Metodo que inicializa con los valores "modificados" en el server
@@ -62,7 +62,7 @@ namespace KNmPsadiBD
         {
             // Order matters: a fresh channel must exist before logging in again, since the old one
             // is unusable after a communication error.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_StServidor, g_StServicio);
             // A result of 1 is treated as a failed re-login; the error text returned by the
             // service becomes the COM error and the retry does not happen.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -75,12 +75,12 @@ namespace KNmPsadiBD
         /// <summary>
         /// Must run before any other member, because com stays null until then.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_StServidor = pStServidor;
+            g_StServicio = pStServicio;
             ServiceReference.IKNmPsadiWCF p_anterior = this.com;
-            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPsadiWCF>(valueA, valueB).Channel;
+            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPsadiWCF>(pStServidor, pStServicio).Channel;
             // The previous channel may already be unusable after a communication error, so it is
             // aborted rather than closed.
             if (p_anterior != null)

@@ -13,12 +13,12 @@ namespace KactusDiscovery
         public T Channel { get; private set; }
 
         /// <summary>
-        /// valueA is the server's address (host:port), valueB the service's name on it.
+        /// pStServidor is the server's address (host:port), pStServicio the service's name on it.
         /// </summary>
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStServicio)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + pStServidor + "/" + pStServicio);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
     }

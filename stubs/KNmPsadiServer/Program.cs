@@ -9,13 +9,13 @@ namespace KNmPsadiServer
     public static class Program
     {
         /// <summary>
-        /// Opens the stand-in at net.tcp://valueA/valueB, the two values KNmPsadi.Set_Appserver takes.
+        /// Opens the stand-in at net.tcp://pStServidor/pStServicio, the two values KNmPsadi.Set_Appserver takes.
         /// </summary>
-        public static ServiceHost Open(string valueA, string valueB)
+        public static ServiceHost Open(string pStServidor, string pStServicio)
         {
             ServiceHost host = new ServiceHost(typeof(KNmPsadiService));
             host.AddServiceEndpoint(typeof(KNmPsadiBD.ServiceReference.IKNmPsadiWCF),
-                new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+                new NetTcpBinding(SecurityMode.None), "net.tcp://" + pStServidor + "/" + pStServicio);
             host.Open();
             return host;
         }
