@@ -356,9 +356,8 @@ namespace KNmPsadiBD
                 g_data_in = p_data_in;
                 // Must be an object[]; other values fail here and surface as a COMException with
                 // only the message.
-                object[] ins = (object[])p_data_in;
                 object[] outs;
-                int r_data = com.ProgramLogin(ins, out outs, out p_txtError);
+                int r_data = com.ProgramLogin((object[])p_data_in, out outs, out p_txtError);
                 p_data_out = outs;
                 return r_data;
             }
@@ -482,11 +481,9 @@ namespace KNmPsadiBD
         {
             try
             {
-                object[] arrPrg = (object[])pArrPrograma;
-                object[] pDataOUT_;
-                com.BuscarPathProgramaArreglo(arrPrg, pStParams, pStTipUsua, pStCodUsua, out pDataOUT_);
-
-                pDataOUT = pDataOUT_;
+                object[] p_pDataOUT;
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out p_pDataOUT);
+                pDataOUT = p_pDataOUT;
             }
             catch (System.ServiceModel.FaultException p_e)
             {
@@ -512,9 +509,7 @@ namespace KNmPsadiBD
         {
             try
             {
-                object[] p_pDataIN = (object[])pDataIN;
-                int r_Data = com.GenerarRMT(p_pDataIN);
-                return r_Data;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException p_e)
             {
@@ -540,8 +535,7 @@ namespace KNmPsadiBD
         {
             try
             {
-                object[] p_pDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(p_pDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException p_e)
             {
@@ -568,10 +562,9 @@ namespace KNmPsadiBD
         {
             try
             {
-                object[] p_pDataIN = (object[])pDataIN;
-                object[] p_pDataIN_Ret;
-                int r_data = com.EjecutarSQL(p_pDataIN, out p_pDataIN_Ret, out pStError);
-                pDataOUT = p_pDataIN_Ret;
+                object[] p_pDataOUT;
+                int r_data = com.EjecutarSQL((object[])pDataIN, out p_pDataOUT, out pStError);
+                pDataOUT = p_pDataOUT;
                 return r_data;
             }
             catch (System.ServiceModel.FaultException p_e)
@@ -581,19 +574,17 @@ namespace KNmPsadiBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] p_pDataIN = (object[])pDataIN;
-                object[] p_pDataIN_Ret;
-                int r_data = com.EjecutarSQL(p_pDataIN, out p_pDataIN_Ret, out pStError);
-                pDataOUT = p_pDataIN_Ret;
+                object[] p_pDataOUT;
+                int r_data = com.EjecutarSQL((object[])pDataIN, out p_pDataOUT, out pStError);
+                pDataOUT = p_pDataOUT;
                 return r_data;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] p_pDataIN = (object[])pDataIN;
-                object[] p_pDataIN_Ret;
-                int r_data = com.EjecutarSQL(p_pDataIN, out p_pDataIN_Ret, out pStError);
-                pDataOUT = p_pDataIN_Ret;
+                object[] p_pDataOUT;
+                int r_data = com.EjecutarSQL((object[])pDataIN, out p_pDataOUT, out pStError);
+                pDataOUT = p_pDataOUT;
                 return r_data;
             }
             catch (Exception p_e)
@@ -610,10 +601,9 @@ namespace KNmPsadiBD
         {
             try
             {
-                object[] p_pDataIN = (object[])pDataIn;
-                object[] p_pDataOUT_;
-                int rData = com.Procesar(p_pDataIN, out p_pDataOUT_, out pStError);
-                pDataOut = p_pDataOUT_;
+                object[] p_pDataOUT;
+                int rData = com.Procesar((object[])pDataIn, out p_pDataOUT, out pStError);
+                pDataOut = p_pDataOUT;
                 return rData;
             }
             catch (System.ServiceModel.FaultException p_e)
@@ -644,10 +634,9 @@ namespace KNmPsadiBD
         {
             try
             {
-                object[] p_pDataIN = (object[])pDataIn;
-                object[] p_pDataOUT_;
-                int rData = com.Progreso(p_pDataIN, out p_pDataOUT_, out pStError);
-                pDataOut = p_pDataOUT_;
+                object[] p_pDataOUT;
+                int rData = com.Progreso((object[])pDataIn, out p_pDataOUT, out pStError);
+                pDataOut = p_pDataOUT;
                 return rData;
             }
             catch (System.ServiceModel.FaultException p_e)
@@ -657,19 +646,17 @@ namespace KNmPsadiBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] p_pDataIN = (object[])pDataIn;
-                object[] p_pDataOUT_;
-                int rData = com.Progreso(p_pDataIN, out p_pDataOUT_, out pStError);
-                pDataOut = p_pDataOUT_;
+                object[] p_pDataOUT;
+                int rData = com.Progreso((object[])pDataIn, out p_pDataOUT, out pStError);
+                pDataOut = p_pDataOUT;
                 return rData;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] p_pDataIN = (object[])pDataIn;
-                object[] p_pDataOUT_;
-                int rData = com.Progreso(p_pDataIN, out p_pDataOUT_, out pStError);
-                pDataOut = p_pDataOUT_;
+                object[] p_pDataOUT;
+                int rData = com.Progreso((object[])pDataIn, out p_pDataOUT, out pStError);
+                pDataOut = p_pDataOUT;
                 return rData;
             }
             catch (Exception p_e)
