@@ -159,9 +159,7 @@ namespace KNmPsadiBD
                 Params = "";
             }
             object[] p_Params;
-            // The DBNull test is redundant after the replacement above; only the array check
-            // decides.
-            if ((Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 p_Params = (object[])Params;
             }
